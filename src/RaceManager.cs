@@ -321,8 +321,8 @@ public class RaceManager : MonoBehaviour
 	void updateLap()
 	{
 		Debug.Log("Updating Lap - car current lap " + myCar.currentLap+ " --- total laps " + totalLaps);
-		// The player has finished only once currentLap goes past totalLaps.
-		if (myCar.currentLap > totalLaps)		// the player has finished the race.  Show a game-over screen.
+		// The player has finished once currentLap reaches totalLaps, as an AI car has.
+		if (myCar.currentLap == totalLaps)		// the player has finished the race.  Show a game-over screen.
 		{
 			StopCoroutine("incrementTimer");	// stop the clock
 			Invoke("showGameOver", 1f);			// Show the game-over screen
