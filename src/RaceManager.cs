@@ -259,8 +259,8 @@ public class RaceManager : MonoBehaviour
 
             // By this point we should have a closer estimate of the car's position among other cars on the track by computing the distance to the next
             // checkpoint.  The value is built from the lap count, the two-digit waypoint index and the three-digit distance
-            // to the next waypoint (which shows up as values subtracted from 1000 for ease of comparison.)
-            // for example:  lap 1, waypoint 60, distance 0.01 gives 1 + 60 + 1000 -> 1601000
+            // to the next waypoint (which shows up as values subtracted from 999 for ease of comparison.)
+            // for example:  lap 1, waypoint 60, distance 0.01 gives 1 + 60 + 999 -> 160999
             // We will need to take care when converting to strings
             
             // get the curret lap as a string
@@ -276,9 +276,9 @@ public class RaceManager : MonoBehaviour
 				wpStr = c.lastWaypoint.ToString();
 			}
 
-			// The distance is subtracted from 1000 so that a car closer to the next waypoint gets
+			// The distance is subtracted from 999, keeping it to three digits, so that a car closer to the next waypoint gets
 			// the higher value.
-			c.distanceToNextWayPoint = Mathf.CeilToInt(1000 - c.distanceToNextWayPoint);	// get the distance to the next waypoint
+			c.distanceToNextWayPoint = Mathf.CeilToInt(999 - c.distanceToNextWayPoint);	// get the distance to the next waypoint
 
             // format the distance to the next waypoint (which is a low value in most cases) between checkpoints as a 3-digit number
 			string disStr = string.Empty;
