@@ -101,15 +101,16 @@ public class RaceExample
 		{
 			CarAI driver = car.GetComponent<CarAI>();
 			bool moving = car.GetComponent<RCCCarControllerV2>().canControl && (driver == null || driver.enabled);
-			Transform target = waypoints[heading[car]];
+			int next = heading[car];
+			Transform target = waypoints[next];
 			if (moving)
 			{
 				car.transform.LookAt(target);
 				if (Vector3.Distance(car.transform.position, target.position) <= speeds[car] * frameTime)
 				{
 					car.transform.position = target.position;
-					heading[car] = (heading[car] + 1) % waypoints.Count;
-					Cross(car, waypoints.IndexOf(target));
+					heading[car] = (next + 1) % waypoints.Count;
+					Cross(car, next);
 				}
 				else
 				{

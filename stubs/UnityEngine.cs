@@ -19,6 +19,8 @@ namespace UnityEngine
 			copy.SetActive(original.activeSelf);
 			return copy;
 		}
+
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }	// as Debug.Log shows an object
 	}
 
 	public class GameObject : Object
