@@ -36,7 +36,7 @@ public class RaceExample
 		ui.gameOverPanel = new GameObject("Game Over Panel");
 		ui.needle = new GameObject("Needle").transform;
 
-		// Eight waypoints on a circle 120 units across, driven anticlockwise
+		// Eight waypoints on a circle 120 units across, driven in order
 		RCCAIWaypointsContainer container = new GameObject("Waypoints Container").AddComponent<RCCAIWaypointsContainer>();
 		waypoints = container.waypoints;
 		for (int i = 0; i < 8; i++)
