@@ -88,10 +88,13 @@ public class RaceExample
 		return car;
 	}
 
-	// The physics engine's trigger when a car reaches a waypoint
-	public void Cross(GameObject car, int index)
+	// The physics engine's trigger when a car reaches each of these waypoints in turn
+	public void Cross(GameObject car, params int[] indices)
 	{
-		waypoints[index].gameObject.SendMessage("OnTriggerEnter", car.GetComponent<Collider>());
+		foreach (int index in indices)
+		{
+			waypoints[index].gameObject.SendMessage("OnTriggerEnter", car.GetComponent<Collider>());
+		}
 	}
 
 	// One frame: each car that may drive heads for its next waypoint, then the engine runs the scripts

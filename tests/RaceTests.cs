@@ -11,14 +11,6 @@ public class RaceTests
 	RaceManager race { get { return example.race; } }
 	RaceManagerUI ui { get { return example.ui; } }
 
-	void Cross(GameObject car, params int[] waypoints)
-	{
-		foreach (int index in waypoints)
-		{
-			example.Cross(car, index);
-		}
-	}
-
 	[Fact]
 	public void StartSetsUpTheChosenCarAndTheMapIndicators()
 	{
@@ -61,9 +53,9 @@ public class RaceTests
 	public void PlayerWaypointBehindTheLastOrAnEarlyStartLineCountsNothing()
 	{
 		example.Run(0.5f);
-		Cross(race.myCarGameObject, 0, 1, 2, 3, 2);
+		example.Cross(race.myCarGameObject, 0, 1, 2, 3, 2);
 		Assert.Equal(3, race.myCar.lastWaypoint);
-		Cross(race.myCarGameObject, 0);
+		example.Cross(race.myCarGameObject, 0);
 		Assert.Equal(0, race.myCar.currentLap);
 		Assert.Equal("Lap 1/3", ui.lapText.text);
 	}
@@ -74,9 +66,9 @@ public class RaceTests
 		race.totalLaps = 1;
 		example.Run(0.5f);
 		GameObject car = example.AICars[0];
-		Cross(car, 0, 1, 2, 0);
+		example.Cross(car, 0, 1, 2, 0);
 		Assert.True(car.GetComponent<CarAI>().enabled);
-		Cross(car, 1, 2, 3, 4, 5, 6, 7, 0, 1, 2);
+		example.Cross(car, 1, 2, 3, 4, 5, 6, 7, 0, 1, 2);
 		Assert.False(car.GetComponent<CarAI>().enabled);
 		race.showGameOver();
 		Assert.EndsWith(" 2/4", ui.gameOverText.text);
@@ -87,15 +79,15 @@ public class RaceTests
 	{
 		example.Run(0.5f);
 		GameObject player = race.myCarGameObject, AICar = example.AICars[1];
-		Cross(player, 0, 1);
+		example.Cross(player, 0, 1);
 		player.transform.position = example.waypoints[1].position;
 		example.Run(0.5f);
 		Assert.Equal("1/4", ui.positionText.text);		// a waypoint further than the AI cars
-		Cross(AICar, 1);
+		example.Cross(AICar, 1);
 		AICar.transform.position = (example.waypoints[1].position + example.waypoints[2].position) * 0.5f;
 		example.Run(0.5f);
 		Assert.Equal("2/4", ui.positionText.text);		// nearer the next waypoint
-		Cross(example.AICars[0], 1, 2, 3, 4, 5, 6, 7, 0);
+		example.Cross(example.AICars[0], 1, 2, 3, 4, 5, 6, 7, 0);
 		example.Run(0.5f);
 		Assert.Equal("3/4", ui.positionText.text);		// a lap further
 		example.AICars[2].transform.position = example.waypoints[1].position + new Vector3(0.5f, 0, 0);
@@ -110,7 +102,7 @@ public class RaceTests
 		Input.ReleaseKey(KeyCode.R);
 		example.Frame();
 		Transform car = race.myCarGameObject.transform;
-		Vector3 toNext = example.waypoints[(race.myCar.lastWaypoint + 1) % 8].position - car.position;
+		Vector3 toNext = example.waypoints[(race.myCar.lastWaypoint + 1) % example.waypoints.Count].position - car.position;
 		Assert.Equal(example.waypoints[race.myCar.lastWaypoint].position + new Vector3(0, 3, 0), car.position);
 		Assert.Equal(Vector3.zero, car.GetComponent<Rigidbody>().velocity);
 		Assert.True(Vector3.Distance(toNext * (1 / toNext.magnitude), car.forward) < 0.001f);
