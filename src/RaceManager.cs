@@ -325,6 +325,7 @@ public class RaceManager : MonoBehaviour
 		if (myCar.currentLap == totalLaps)		// the player has finished the race.  Show a game-over screen.
 		{
 			StopCoroutine("incrementTimer");	// stop the clock
+			winners.Add(myCar);					// the player's place is taken now, not when the screen shows
 			Invoke("showGameOver", 1f);			// Show the game-over screen
 		}
 		// Make sure the UI is updated with the just finished lap. 
@@ -347,7 +348,7 @@ public class RaceManager : MonoBehaviour
 	{	
 		Debug.Log("Showing Game Over");
 		// Every AI car that finished before the player ranks ahead of them.
-		int gameOverPosition = winners.Count + 1;		// the player's finishing position follows the AI cars that already finished
+		int gameOverPosition = winners.IndexOf(myCar) + 1;		// the player's finishing position among the cars that finished
 
 		UI.EndGame(gameOverPosition, allCars.Count);	// finish by invoking the UI Method
 		AdsManager.Instance.ShowAds();				    // call upon adds manager instance to show adds

@@ -70,7 +70,9 @@ public class RaceTests
 		Assert.True(car.GetComponent<CarAI>().enabled);
 		example.Cross(car, 1, 2, 3, 4, 5, 6, 7, 0, 1, 2);
 		Assert.False(car.GetComponent<CarAI>().enabled);
-		race.showGameOver();
+		example.Cross(race.myCarGameObject, 0, 1, 2, 3, 4, 5, 6, 7, 0);
+		example.Cross(example.AICars[1], 1, 2, 3, 4, 5, 6, 7, 0);	// finishes behind the player, before the game-over screen shows
+		example.Run(1);
 		Assert.EndsWith(" 2/4", ui.gameOverText.text);
 	}
 
