@@ -336,11 +336,11 @@ public class RaceManager : MonoBehaviour
 	public void restartCar()
 	{
 		myCar.carGameObject.GetComponent<Rigidbody>().velocity = Vector3.zero;	// stop car motion
-		// lastWaypoint must be a valid index here, and nextWaypoint comes from the latest
-		// CalculatePosition pass.
+		// lastWaypoint must be a valid index here. The car faces the waypoint after it, worked out here
+		// because nextWaypoint lags a crossing by up to one CalculatePosition pass.
 		myCar.carGameObject.transform.position = waypoints[myCar.lastWaypoint].transform.position; // move car to last waypoint
 		myCar.carGameObject.transform.position += new Vector3(0, 3, 0);						// lift the player's car slightly so it does not hit the ground
-		myCar.carGameObject.transform.LookAt(waypoints[myCar.nextWaypoint].transform);          // ensure the car is oriented to proceed on course.
+		myCar.carGameObject.transform.LookAt(waypoints[(myCar.lastWaypoint + 1) % waypoints.Count].transform);          // ensure the car is oriented to proceed on course.
 	}
 
     // Method to display the game-over screen to the player.

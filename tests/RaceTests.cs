@@ -101,13 +101,17 @@ public class RaceTests
 	public void RespawnPutsTheCarAboveItsLastWaypointStoppedFacingTheNext()
 	{
 		example.Run(10);
-		Input.ReleaseKey(KeyCode.R);
-		example.Frame();
-		Transform car = race.myCarGameObject.transform;
-		Vector3 toNext = example.waypoints[(race.myCar.lastWaypoint + 1) % example.waypoints.Count].position - car.position;
-		Assert.Equal(example.waypoints[race.myCar.lastWaypoint].position + new Vector3(0, 3, 0), car.position);
-		Assert.Equal(Vector3.zero, car.GetComponent<Rigidbody>().velocity);
-		Assert.True(Vector3.Distance(toNext * (1 / toNext.magnitude), car.forward) < 0.001f);
+		for (int press = 0; press < 2; press++)
+		{
+			Input.ReleaseKey(KeyCode.R);
+			example.Frame();
+			Transform car = race.myCarGameObject.transform;
+			Vector3 toNext = example.waypoints[(race.myCar.lastWaypoint + 1) % example.waypoints.Count].position - car.position;
+			Assert.Equal(example.waypoints[race.myCar.lastWaypoint].position + new Vector3(0, 3, 0), car.position);
+			Assert.Equal(Vector3.zero, car.GetComponent<Rigidbody>().velocity);
+			Assert.True(Vector3.Distance(toNext * (1 / toNext.magnitude), car.forward) < 0.001f);
+			example.Cross(race.myCarGameObject, race.myCar.lastWaypoint + 1);	// then R just after the next waypoint, before a position pass
+		}
 	}
 
 	[Fact]
