@@ -54,7 +54,7 @@ public class RaceManager : MonoBehaviour
 			
 			AICarObjectsTemp.Add(AICarObject);
 			AICar theAICar = new AICar(0, 0, "AICAR" + j, AICarObject);
-			allCars.Add((Car)theAICar);
+			allCars.Add(theAICar);
 			AICars.Add(theAICar);
 			j++;
 			// Instantiate a map indicator prefab and make it a part of the AI Car so that it follows the AI car on the map
@@ -84,7 +84,7 @@ public class RaceManager : MonoBehaviour
 
         // instantiate our player car object to keep track of the car during the course of the race
 		myCar = new PlayerCar(0, 4, string.Empty, myCarGameObject);
-		allCars.Add((Car)myCar);				// include the player car as part of the race
+		allCars.Add(myCar);				// include the player car as part of the race
 
 		int mySpeed = PlayerPrefs.GetInt("selectedCarSpeed");
 		int myHandling = PlayerPrefs.GetInt("selectedCarHandling");
