@@ -231,7 +231,6 @@ public class RaceManager : MonoBehaviour
 
 		foreach (Car c in allCars)
 		{
-			int lastWaypoint = c.lastWaypoint;
 			int nextWaypoint = c.lastWaypoint + 1;
 
 			// specifying the next waypoint based on the one just crossed
@@ -369,7 +368,6 @@ public class RaceManager : MonoBehaviour
 			}
 
 			float distanceTolastCP = Vector3.Distance(myCar.carGameObject.transform.position, waypoints[myCar.lastWaypoint].transform.position);
-			float sign = 1;
 
 			// Keeps the greatest distance reached since the last checkpoint. checkpointPassed
 			// resets it to 0.
